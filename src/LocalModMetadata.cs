@@ -6,11 +6,11 @@ using UnityEngine;
 namespace ModFrameworkNs {
     [Serializable]
     public class LocalModMetadata : ModBasicMetadata {
-        public ModChannelId[]    ChannelIds;
+        public ModChannelId[]    ChannelIds = Array.Empty<ModChannelId>();
         public ModVisibilityType ModVisibilityType;
 
         /// <summary>
-        /// ChannelIds must be non-null; a null array throws here and in the other members.
+        /// ChannelIds starts empty, so a new mod can look up and add ids before any are saved.
         /// </summary>
         public bool TryGetChannelId(byte channelId, out ModChannelId modChannelId) {
             for (var i = 0; i < this.ChannelIds.Length; i++) {

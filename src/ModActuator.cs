@@ -51,11 +51,11 @@ namespace ModFrameworkNs {
             return true;
         }
 
-        public virtual void Log(string message) { }
+        public virtual void Log(string message) => Debug.Log(message);
 
-        public virtual void LogError(string message) { }
+        public virtual void LogError(string message) => Debug.LogError(message);
 
-        public virtual void LogWarning(string message) { }
+        public virtual void LogWarning(string message) => Debug.LogWarning(message);
 
         public void Init() {
             // Settings are fetched before any function initialises, so functions can read them

@@ -172,6 +172,27 @@ namespace ModFrameworkNs {
             return true;
         }
 
+        /// <summary>
+        /// Keeps a loaded asset by Guid with its info, so a second call gives back the same asset and
+        /// RemoveAsset, Refresh and Dispose find it.
+        /// </summary>
+        private bool TryGetAssetByInfo<TModAsset>(IMod mod, ModAssetInfo modAssetInfo,
+            IModAssetCreator<TModAsset> modAssetCreator, out TModAsset modAsset) where TModAsset : IModAsset {
+            this.modAssetDict ??= new Dictionary<string, Info>();
+            var guid = modAssetInfo.Metadata.Description.Guid;
+            if (this.modAssetDict.TryGetValue(guid, out var info) && info.ModAsset is TModAsset kept) {
+                modAsset = kept;
+                return true;
+            }
+            if (!this.TryGetAssetByFolder(mod, modAssetInfo.Folder, modAssetCreator, out var asset)) {
+                modAsset = default;
+                return false;
+            }
+            this.modAssetDict[guid] = new Info {ModAsset = asset, ModAssetInfo = modAssetInfo};
+            modAsset                = (TModAsset)asset;
+            return true;
+        }
+
         public bool HasAsset(string assetType) {
             this.InitModAssetInfos();
             foreach (var modAssetInfo in this.modAssetInfos) {

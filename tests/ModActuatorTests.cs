@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using ModFrameworkNs.Publish;
+using Xunit;
+
+namespace ModFrameworkNs.Tests {
+    public class ModActuatorTests {
+        private readonly List<string> events = new();
+        private readonly LocalMod     mod    = new();
+
+        public ModActuatorTests() {
+            this.mod.NewMod(9, "unused");
+        }
+
+        private class Settings : IModSettings { }
+
+        private class RunnerContext : IModRunnerContext {
+            public readonly List<ModLocation> Asked    = new();
+            public readonly Settings          Settings = new();
+
+            public IModSettings GetModSettings(ModLocation location) {
+                this.Asked.Add(location);
+                return this.Settings;
+            }
+        }
+
+        private class Function : IModFunction {
+            public readonly string       Name;
+            public readonly List<string> Events;
+            public          IModContext  Context;
+
+            public Function(string name, List<string> events) {
+                this.Name   = name;
+                this.Events = events;
+            }
+
+            public virtual void Init(IModContext context) {
+                this.Context = context;
+                this.Events.Add(this.Name + ".Init");
+            }
+
+            public void Dispose() => this.Events.Add(this.Name + ".Dispose");
+        }
+
+        private class Bootable : Function, IBootableModFunction {
+            public Bootable(string name, List<string> events) : base(name, events) { }
+            public void Enable()  => this.Events.Add(this.Name + ".Enable");
+            public void Disable() => this.Events.Add(this.Name + ".Disable");
+        }
+
+        private class Throwing : Function {
+            public Throwing(string name, List<string> events) : base(name, events) { }
+            public override void Init(IModContext context) => throw new InvalidOperationException("init failed");
+        }
+
+        [Fact]
+        public void RunsFunctionsThroughTheirLifecycle() {
+            var runner   = new RunnerContext();
+            var actuator = new ModActuator(this.mod, runner);
+            var a        = new Bootable("a", this.events);
+            Assert.False(actuator.RegisterFunction(new Throwing("t", this.events)));
+            Assert.False(actuator.RegisterFunction(a));
+            Assert.False(actuator.RegisterFunction(new Function("f", this.events)));
+            Assert.Empty(this.events);
+
+            var log = ConsoleCapture.Capture(actuator.Init);
+            Assert.Contains("init failed", log);
+            Assert.Equal(new[] {this.mod.Location}, runner.Asked);
+            Assert.Same(runner.Settings, a.Context.Settings);
+            Assert.Same(this.mod, a.Context.Mod);
+            actuator.EnableFunctions();
+            actuator.EnableFunctions();
+            Assert.Equal(new[] {"a.Init", "f.Init", "a.Enable"}, this.events);
+
+            this.events.Clear();
+            var late = new Bootable("late", this.events);
+            Assert.True(actuator.RegisterFunction(late));
+            Assert.True(actuator.UnregisterFunction(late));
+            actuator.DisableFunctions();
+            actuator.DisableFunctions();
+            actuator.Dispose();
+            Assert.Equal(new[] {"late.Init", "late.Enable", "late.Disable", "late.Dispose", "a.Disable",
+                "f.Dispose", "a.Dispose", "t.Dispose"}, this.events);
+            Assert.False(actuator.IsEnable);
+        }
+
+        [Fact]
+        public void FindsFunctionsByExactOrGenericType() {
+            var actuator = new ModActuator(this.mod, new RunnerContext());
+            var bootable = new Bootable("a", this.events);
+            actuator.RegisterFunction(bootable);
+
+            Assert.True(actuator.TryGetModFunction(typeof(Bootable), out var found));
+            Assert.Same(bootable, found);
+            Assert.False(actuator.TryGetModFunction(typeof(Function), out _));
+            Assert.True(actuator.TryGetModFunction<Function>(out var derived));
+            Assert.Same(bootable, derived);
+            Assert.False(actuator.TryGetModFunction<Throwing>(out _));
+        }
+
+        [Fact]
+        public void FunctionLogsThroughItsContext() {
+            var actuator = new ModActuator(this.mod, new RunnerContext());
+            var function = new Function("f", this.events);
+            actuator.RegisterFunction(function);
+            actuator.Init();
+
+            var log = ConsoleCapture.Capture(() => {
+                function.Context.Log("plain note");
+                function.Context.LogWarning("warning note");
+                function.Context.LogError("error note");
+            });
+            Assert.Contains("plain note", log);
+            Assert.Contains("warning note", log);
+            Assert.Contains("error note", log);
+        }
+    }
+}
