@@ -25,14 +25,9 @@ namespace ModFrameworkNs.Tests {
         }
 
         private class Function : IModFunction {
-            public readonly string       Name;
-            public readonly List<string> Events;
-            public          IModContext  Context;
-
-            public Function(string name, List<string> events) {
-                this.Name   = name;
-                this.Events = events;
-            }
+            public string       Name;
+            public List<string> Events;
+            public IModContext  Context;
 
             public virtual void Init(IModContext context) {
                 this.Context = context;
@@ -43,13 +38,11 @@ namespace ModFrameworkNs.Tests {
         }
 
         private class Bootable : Function, IBootableModFunction {
-            public Bootable(string name, List<string> events) : base(name, events) { }
             public void Enable()  => this.Events.Add(this.Name + ".Enable");
             public void Disable() => this.Events.Add(this.Name + ".Disable");
         }
 
         private class Throwing : Function {
-            public Throwing(string name, List<string> events) : base(name, events) { }
             public override void Init(IModContext context) => throw new InvalidOperationException("init failed");
         }
 
@@ -57,10 +50,10 @@ namespace ModFrameworkNs.Tests {
         public void RunsFunctionsThroughTheirLifecycle() {
             var runner   = new RunnerContext();
             var actuator = new ModActuator(this.mod, runner);
-            var a        = new Bootable("a", this.events);
-            Assert.False(actuator.RegisterFunction(new Throwing("t", this.events)));
+            var a        = new Bootable {Name = "a", Events = this.events};
+            Assert.False(actuator.RegisterFunction(new Throwing {Name = "t", Events = this.events}));
             Assert.False(actuator.RegisterFunction(a));
-            Assert.False(actuator.RegisterFunction(new Function("f", this.events)));
+            Assert.False(actuator.RegisterFunction(new Function {Name = "f", Events = this.events}));
             Assert.Empty(this.events);
 
             var log = ConsoleCapture.Capture(actuator.Init);
@@ -73,7 +66,7 @@ namespace ModFrameworkNs.Tests {
             Assert.Equal(new[] {"a.Init", "f.Init", "a.Enable"}, this.events);
 
             this.events.Clear();
-            var late = new Bootable("late", this.events);
+            var late = new Bootable {Name = "late", Events = this.events};
             Assert.True(actuator.RegisterFunction(late));
             Assert.True(actuator.UnregisterFunction(late));
             actuator.DisableFunctions();
@@ -87,7 +80,7 @@ namespace ModFrameworkNs.Tests {
         [Fact]
         public void FindsFunctionsByExactOrGenericType() {
             var actuator = new ModActuator(this.mod, new RunnerContext());
-            var bootable = new Bootable("a", this.events);
+            var bootable = new Bootable {Name = "a", Events = this.events};
             actuator.RegisterFunction(bootable);
 
             Assert.True(actuator.TryGetModFunction(typeof(Bootable), out var found));
@@ -101,7 +94,7 @@ namespace ModFrameworkNs.Tests {
         [Fact]
         public void FunctionLogsThroughItsContext() {
             var actuator = new ModActuator(this.mod, new RunnerContext());
-            var function = new Function("f", this.events);
+            var function = new Function {Name = "f", Events = this.events};
             actuator.RegisterFunction(function);
             actuator.Init();
 
