@@ -24,21 +24,21 @@ namespace ModFrameworkNs {
                 return;
             if (Directory.Exists(this.mod.Folder)) {
                 // Every folder holding an assetmetadata.json counts as one asset, at any depth.
-                var guidFiles = Directory.GetFiles(this.mod.Folder, "assetmetadata.json",
+                var metadataFiles = Directory.GetFiles(this.mod.Folder, "assetmetadata.json",
                     SearchOption.AllDirectories);
-                this.modAssetInfos = new List<ModAssetInfo>(guidFiles.Length);
-                foreach (var guidFile in guidFiles) {
+                this.modAssetInfos = new List<ModAssetInfo>(metadataFiles.Length);
+                foreach (var metadataFile in metadataFiles) {
                     // A bad metadata file is logged and skipped so one broken asset does not hide
                     // the others.
                     try {
-                        if (!this.TryGetAssetInfo(guidFile, out var assetInfo))
+                        if (!this.TryGetAssetInfo(metadataFile, out var assetInfo))
                             continue;
                         {
                             // The lookup result is not checked, so an unknown type passes a null
                             // creator to Init.
                             ModAssetCreatorFactory.TryGetModAssetCreator(assetInfo.Metadata.Description.Type,
                                 out var modAssetCreator);
-                            assetInfo.Init(modAssetCreator, this.mod, Path.GetDirectoryName(guidFile));
+                            assetInfo.Init(modAssetCreator, this.mod, Path.GetDirectoryName(metadataFile));
                         }
                         this.modAssetInfos.Add(assetInfo);
                     } catch (Exception e) {
@@ -221,10 +221,10 @@ namespace ModFrameworkNs {
                 checkAssetTypes.Add(assetTypes[i]);
             }
             foreach (var modAssetInfo in this.modAssetInfos) {
-                var comp_assetType = modAssetInfo.Metadata.Description.Type;
+                var modAssetType = modAssetInfo.Metadata.Description.Type;
                 // Assets with no type never match, even if the list asks for an empty type.
-                if (!string.IsNullOrEmpty(comp_assetType)) {
-                    if (checkAssetTypes.Contains(comp_assetType))
+                if (!string.IsNullOrEmpty(modAssetType)) {
+                    if (checkAssetTypes.Contains(modAssetType))
                         return true;
                 }
             }
@@ -238,9 +238,9 @@ namespace ModFrameworkNs {
                 checkAssetTypes.Add(assetTypes[i]);
             }
             foreach (var modAssetInfo in this.modAssetInfos) {
-                var comp_assetType = modAssetInfo.Metadata.Description.Type;
-                if (!string.IsNullOrEmpty(comp_assetType)) {
-                    if (checkAssetTypes.Contains(comp_assetType))
+                var modAssetType = modAssetInfo.Metadata.Description.Type;
+                if (!string.IsNullOrEmpty(modAssetType)) {
+                    if (checkAssetTypes.Contains(modAssetType))
                         return true;
                 }
             }
