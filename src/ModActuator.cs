@@ -125,7 +125,7 @@ namespace ModFrameworkNs {
 
         IModSettings IModContext.Settings => this.modSettings;
 
-        public bool TryGetModFunction(Type                type,        out IModFunction modFunction) {
+        public bool TryGetModFunction(Type type, out IModFunction modFunction) {
             foreach (var m in this.modFunctions) {
                 // Exact type match only; subclasses are not found, unlike the generic overload.
                 if (m.GetType() == type) {

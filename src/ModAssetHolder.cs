@@ -33,13 +33,11 @@ namespace ModFrameworkNs {
                     try {
                         if (!this.TryGetAssetInfo(metadataFile, out var assetInfo))
                             continue;
-                        {
-                            // The lookup result is not checked, so an unknown type passes a null
-                            // creator to Init.
-                            ModAssetCreatorFactory.TryGetModAssetCreator(assetInfo.Metadata.Description.Type,
-                                out var modAssetCreator);
-                            assetInfo.Init(modAssetCreator, this.mod, Path.GetDirectoryName(metadataFile));
-                        }
+                        // The lookup result is not checked, so an unknown type passes a null
+                        // creator to Init.
+                        ModAssetCreatorFactory.TryGetModAssetCreator(assetInfo.Metadata.Description.Type,
+                            out var modAssetCreator);
+                        assetInfo.Init(modAssetCreator, this.mod, Path.GetDirectoryName(metadataFile));
                         this.modAssetInfos.Add(assetInfo);
                     } catch (Exception e) {
                         Debug.LogError("加载ModAssetInfo失败：" + e.Message);
@@ -58,12 +56,10 @@ namespace ModFrameworkNs {
             // Empty files are skipped before parsing; metadata failing IsValid is skipped too.
             if (string.IsNullOrEmpty(json))
                 return false;
-            var                   meta = JsonUtility.FromJson<ModAssetBasicMetadata>(json);
+            var meta = JsonUtility.FromJson<ModAssetBasicMetadata>(json);
             if (meta is not {IsValid: true}) return false;
-            {
-                assetInfo = new ModAssetInfo(meta);
-                return true;
-            }
+            assetInfo = new ModAssetInfo(meta);
+            return true;
         }
 
         public ModAssetInfo GetFirstModAssetInfo() {
@@ -159,7 +155,7 @@ namespace ModFrameworkNs {
         /// Returns true once the creator loads the asset, even when Init then throws; the error is
         /// only logged.
         /// </summary>
-        public bool TryGetAssetByFolder(IMod             mod, string modAssetFolder, IModAssetCreator modAssetCreator,
+        public bool TryGetAssetByFolder(IMod mod, string modAssetFolder, IModAssetCreator modAssetCreator,
             out IModAsset modAsset) {
             if (!modAssetCreator.TryLoadFromFolder(mod, modAssetFolder, out modAsset))
                 return false;
